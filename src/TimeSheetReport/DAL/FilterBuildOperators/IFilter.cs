@@ -1,0 +1,11 @@
+namespace FilterBuildOperators
+{
+    public interface IFilter
+    {
+        Filter Filter { get;
+            set;
+        }
+    }
+
+
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace FilterBuildOperators
+{
+    public interface IFilterFields
+    {
+        Dictionary<string, List<Filter>> Filters { 
+            get;
+        
+        }
+
+    }
+
+    
+
+}
