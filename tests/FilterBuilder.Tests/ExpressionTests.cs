@@ -37,9 +37,11 @@ namespace FilterBuilder.Tests
 
             var lessHours = convertor.Convert<Row, int>(el => el.Hours, new Filter(Operator.Less, 40));
             var endsWith = convertor.Convert<Row, string>(el => el.Name, new Filter(Operator.EndsWith, "nn", "{0}a"));
+            var overtimeText = convertor.Convert<Row, int?>(el => el.Overtime, new Filter(Operator.Contains, "3"));
 
             Assert.Equal(new[] { "Andrei" }, Row.Names(Row.All().Where(lessHours)));
             Assert.Equal(new[] { "Anna" }, Row.Names(Row.All().Where(endsWith)));
+            Assert.Equal(new[] { "Andrei" }, Row.Names(Row.All().Where(overtimeText)));
         }
 
         [Fact]

@@ -88,7 +88,7 @@ namespace FilterBuildOperators
                         value = converter.ConvertTo(value, fieldType);
                 }
             }
-            return Expression.Constant(value, fieldType);
+            return Expression.Constant(value, filter.IsStringCompairOperator() ? typeof (string) : fieldType);
         }
 
         public static Expression ExpressionFabric<TSource>(Operator filterOperator, Expression fieldSelector, Expression constValue)
