@@ -7,12 +7,12 @@ namespace FilterBuildOperators
     {
         public  static Expression<Func<T, bool>> Lambda<T, TField>(Func<Expression, Expression> getCompareExpr,Expression<Func<T, TField>> getValue)
         {
-            var getInvization =
+            var invocation =
                     Expression.Invoke(getValue,
                                       getValue.Parameters.ToArray());
 
 
-            var compareExpr = getCompareExpr(getInvization);
+            var compareExpr = getCompareExpr(invocation);
 
             if (compareExpr == null)
                 return null;
@@ -23,27 +23,27 @@ namespace FilterBuildOperators
 
         public static Expression<Func<T, TField>> ValueLambda<T, TField>(string fieldName)
         {
-            var paramGreeting = Expression.Parameter(typeof(T), "el");
-            return ValueLambda<T, TField>(fieldName, paramGreeting);
+            var parameter = Expression.Parameter(typeof(T), "el");
+            return ValueLambda<T, TField>(fieldName, parameter);
         }
 
-        public static Expression<Func<T, TField>> ValueLambda<T, TField>(string fieldName, ParameterExpression paramGreeting)
+        public static Expression<Func<T, TField>> ValueLambda<T, TField>(string fieldName, ParameterExpression parameter)
         {
             return  
-            Expression.Lambda<Func<T,  TField>>(Expression.Property(paramGreeting, fieldName), paramGreeting);
+            Expression.Lambda<Func<T,  TField>>(Expression.Property(parameter, fieldName), parameter);
         }
 
         public static Expression<Func<T,  TField>> NullAbleValueLambda<T, TField>(string fieldName)
         {
-            var paramGreeting = Expression.Parameter(typeof(T), "el");
-            return NullAbleValueLambda<T, TField>(fieldName, paramGreeting);
+            var parameter = Expression.Parameter(typeof(T), "el");
+            return NullAbleValueLambda<T, TField>(fieldName, parameter);
         }
 
-        public static Expression<Func<T,  TField>> NullAbleValueLambda<T, TField>(string fieldName, ParameterExpression paramGreeting)
+        public static Expression<Func<T,  TField>> NullAbleValueLambda<T, TField>(string fieldName, ParameterExpression parameter)
         {
             return
             Expression.Lambda<Func<T, TField>>(
-                Expression.Property(Expression.Property(paramGreeting, fieldName), StandartTypeFields.NullAbleValue), paramGreeting);
+                Expression.Property(Expression.Property(parameter, fieldName), StandartTypeFields.NullAbleValue), parameter);
         }
 
         public static ParameterExpression ParamExpression<T>()

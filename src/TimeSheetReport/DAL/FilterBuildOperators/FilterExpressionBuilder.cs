@@ -7,46 +7,46 @@ namespace FilterBuildOperators
     {
         public delegate Expression Comparison(Expression left, Expression right);
 
-        private readonly ParameterExpression _paramExression;
+        private readonly ParameterExpression _paramExpression;
 
         public ParameterExpression ParameterExpression
         {
-            get { return _paramExression; }
+            get { return _paramExpression; }
         }
 
         public FilterExpressionBuilder()
         {
-            _paramExression = ExpressionBuilder.ParamExpression<T>();
+            _paramExpression = ExpressionBuilder.ParamExpression<T>();
         }
 
 
-        public Expression<Func<T, bool>> ToLambda(Expression noOrder)
+        public Expression<Func<T, bool>> ToLambda(Expression body)
         {
-            return  Expression.Lambda<Func<T, bool>>(noOrder, _paramExression);
+            return  Expression.Lambda<Func<T, bool>>(body, _paramExpression);
         }
 
-        private Expression CompareWithNull<Type>(string fieldName, Comparison compare)
+        private Expression CompareWithNull<TField>(string fieldName, Comparison compare)
         {
 
-            var field = ExpressionBuilder.ValueLambda<T, Type>(fieldName, _paramExression);
+            var field = ExpressionBuilder.ValueLambda<T, TField>(fieldName, _paramExpression);
 
             return compare(field.Body, Expression.Constant(null));
         }
 
         public Expression CompareDate(string leftField, Comparison compare, string rightField)
         {
-            var left = ExpressionBuilder.ValueLambda<T, DateTime?>(leftField, _paramExression);
-            var right = ExpressionBuilder.ValueLambda<T, DateTime?>(rightField, _paramExression);
+            var left = ExpressionBuilder.ValueLambda<T, DateTime?>(leftField, _paramExpression);
+            var right = ExpressionBuilder.ValueLambda<T, DateTime?>(rightField, _paramExpression);
             return compare(left.Body, right.Body);
         }
 
-        public Expression CompareDate(string Field, Comparison compare, DateTime dateTime)
+        public Expression CompareDate(string fieldName, Comparison compare, DateTime dateTime)
         {
-            var field = ExpressionBuilder.ValueLambda<T, DateTime?>(Field, _paramExression);
+            var field = ExpressionBuilder.ValueLambda<T, DateTime?>(fieldName, _paramExpression);
            
-            var ParamDate = Expression.Constant(dateTime);
+            var paramDate = Expression.Constant(dateTime);
             
-            return compare(field.Body, Expression.Convert(ParamDate,typeof(DateTime?)));
+            return compare(field.Body, Expression.Convert(paramDate,typeof(DateTime?)));
         }
         
         public Expression CompareAmountWithEps(string leftField, decimal? eps, Comparison compare, string rightField)
@@ -54,13 +54,13 @@ namespace FilterBuildOperators
             var left = ValueLambda<decimal?>(leftField);
             var right = ValueLambda<decimal?>(rightField);
             var constEps = Expression.Constant(eps,typeof (decimal?));
-            var leftWithBetEps = Expression.Subtract(left.Body, constEps);
-            return compare(leftWithBetEps, right.Body);
+            var leftMinusEps = Expression.Subtract(left.Body, constEps);
+            return compare(leftMinusEps, right.Body);
         }
 
-        public Expression<Func<T, S>> ValueLambda<S>(string field)
+        public Expression<Func<T, TField>> ValueLambda<TField>(string field)
         {
-           return ExpressionBuilder.ValueLambda<T, S>(field, _paramExression);
+           return ExpressionBuilder.ValueLambda<T, TField>(field, _paramExpression);
         }
 
         public Expression CompareAmount(string leftField, Comparison compare, string rightField)
@@ -70,14 +70,14 @@ namespace FilterBuildOperators
             return compare(left.Body, right.Body);
         }
 
-        public Expression IsNull<Type>(string fieldName)
+        public Expression IsNull<TField>(string fieldName)
         {
-            return CompareWithNull<Type>(fieldName, Expression.Equal);
+            return CompareWithNull<TField>(fieldName, Expression.Equal);
         }
 
-        public Expression IsNotNull<Type>(string fieldName)
+        public Expression IsNotNull<TField>(string fieldName)
         {
-            return CompareWithNull<Type>(fieldName, Expression.NotEqual);
+            return CompareWithNull<TField>(fieldName, Expression.NotEqual);
         }
 
         public Expression<Func<T0, TField>> NullAbleValueLambda<T0,TField>(string fieldName)

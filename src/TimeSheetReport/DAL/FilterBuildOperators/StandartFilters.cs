@@ -24,15 +24,15 @@ namespace FilterBuildOperators
 
         }
 
-        public static Expression<Func<T, bool>> FilterByString<T>(string sales, string fieldName)
+        public static Expression<Func<T, bool>> FilterByString<T>(string value, string fieldName)
         {
             Expression<Func<T, bool>> lambda = null;
 
-            if (!string.IsNullOrEmpty(sales))
+            if (!string.IsNullOrEmpty(value))
             {
                 lambda = 
                 ExpressionBuilder.Lambda<T, string>(
-                                     (getValue) => Expression.Equal(getValue, Expression.Constant(sales)),
+                                     (getValue) => Expression.Equal(getValue, Expression.Constant(value)),
                                      ExpressionBuilder.ValueLambda<T, string>(fieldName ));
             }
 
