@@ -50,9 +50,9 @@ namespace FilterBuildOperators
             var expressionBuilder = new FilterExpressionBuilder<T>();
             var expressions = GetExpressions(filterGridViews, expressionBuilder);
             var convertor = new ConvertorToLinq();
-            var compexExpression = convertor.Combine(LogicalOperator.Or, expressions);
-            if (compexExpression != null)
-                query = query.Where(expressionBuilder.ToLambda(compexExpression));
+            var complexExpression = convertor.Combine(LogicalOperator.Or, expressions);
+            if (complexExpression != null)
+                query = query.Where(expressionBuilder.ToLambda(complexExpression));
             return query;
         }
 

@@ -77,8 +77,8 @@ namespace FilterBuildOperators
                     {
                         if (fieldType.FullName.Contains("System.Nullable"))
                         {
-                            var converterN = new NullableConverter(fieldType);
-                            if (!converterN.CanConvertFrom(valueType))
+                            var nullableConverter = new NullableConverter(fieldType);
+                            if (!nullableConverter.CanConvertFrom(valueType))
                                 throw new NotImplementedException(string.Format("Не предусмотренное преобразование из {1} в Generic тип {0}", fieldType, valueType));
                         }
                         else
@@ -150,8 +150,8 @@ namespace FilterBuildOperators
 
         private static MethodCallExpression CallStringMethod<TSource>(string stringFunctionName, Expression fieldSelector, Expression constValue)
         {
-            var startWithMethodInfo = typeof(string).GetMethod(stringFunctionName, new[] { typeof(string) });
-            return Expression.Call(CallToString(fieldSelector), startWithMethodInfo,
+            var stringMethodInfo = typeof(string).GetMethod(stringFunctionName, new[] { typeof(string) });
+            return Expression.Call(CallToString(fieldSelector), stringMethodInfo,
                                    constValue.Type != typeof(string) ? CallToString(constValue) : constValue);
         }
 

@@ -18,8 +18,8 @@ namespace FilterBuildOperators
                 Expression.Property(date1, ExpressionBuilder.StandartTypeFields.DateTimeDay),
                 Expression.Property(date2, ExpressionBuilder.StandartTypeFields.DateTimeDay)
                 );
-            var verySameMonth = Expression.AndAlso(equalMonths, greaterDay);
-            return Expression.OrElse(notEqualMonths, verySameMonth);
+            var sameMonthGreaterDay = Expression.AndAlso(equalMonths, greaterDay);
+            return Expression.OrElse(notEqualMonths, sameMonthGreaterDay);
         }
     }
 }
