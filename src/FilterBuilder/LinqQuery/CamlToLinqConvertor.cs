@@ -51,23 +51,20 @@ namespace FilterBuildOperators
         }
 
 
-        public IEnumerable<FilterField> ExpressionFilter<T>(System.Xml.Linq.XElement camlElement)
+        public IEnumerable<FilterField> ExpressionFilter<T>(XElement camlElement)
         {
             var filters = new List<FilterField>();
             if (ExcelFilters.IsLogicalOperator(camlElement.Name.LocalName))
             {
                 var complexSelector = camlElement.Elements().Select(el => ExpressionFilter<T>(el));
-                var @operator = ExcelFilters.LogicalOperatorFromName(camlElement.Name.LocalName) == LogicalOperator.And
-                    ? LogicalOperator.And
-                    : LogicalOperator.Or;
+                var @operator = ExcelFilters.LogicalOperatorFromName(camlElement.Name.LocalName);
                 if (@operator == LogicalOperator.Or)
                     throw new System.NotImplementedException("Реализация рассчитана только на оператор And");
                 filters = complexSelector.SelectMany(el => el).ToList();
             }
             else
             {
-                var expression = ToFilterExpression(camlElement);
-                filters.Add(expression);
+                filters.Add(ToFilterExpression(camlElement));
                 
             }
 

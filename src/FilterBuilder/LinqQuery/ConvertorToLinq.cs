@@ -18,17 +18,15 @@ namespace FilterBuildOperators
 
         public Expression<Func<TSource, bool>> Convert<TSource>(LambdaExpression field, Filter filter)
         {
-            var fieldSelector = (Expression)Expression.Invoke(field, field.Parameters.ToArray());
+            var fieldSelector = Expression.Invoke(field, field.Parameters.ToArray());
             var fieldFilter = ConvertFilter<TSource>(fieldSelector, filter);
-            var typedExpression = ToTypedExpession<TSource>(field, fieldFilter);
-            return typedExpression;
+            return ToTypedExpession<TSource>(field, fieldFilter);
         }
 
         public Expression ConvertToExpression<TSource>(LambdaExpression field, Filter filter)
         {
-            var fieldSelector = (Expression)Expression.Invoke(field, field.Parameters.ToArray());
-            var expression = ConvertFilter<TSource>(fieldSelector, filter);
-            return expression;
+            var fieldSelector = Expression.Invoke(field, field.Parameters.ToArray());
+            return ConvertFilter<TSource>(fieldSelector, filter);
         }
 
         public static object GetDefault(Type type)

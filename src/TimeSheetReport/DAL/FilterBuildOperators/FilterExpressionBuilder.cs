@@ -44,9 +44,7 @@ namespace FilterBuildOperators
         {
             var field = ExpressionBuilder.ValueLambda<T, DateTime?>(fieldName, _paramExpression);
            
-            var paramDate = Expression.Constant(dateTime);
-            
-            return compare(field.Body, Expression.Convert(paramDate,typeof(DateTime?)));
+            return compare(field.Body, Expression.Convert(Expression.Constant(dateTime),typeof(DateTime?)));
         }
         
         public Expression CompareAmountWithEps(string leftField, decimal? eps, Comparison compare, string rightField)
