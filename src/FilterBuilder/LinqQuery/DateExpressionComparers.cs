@@ -6,7 +6,7 @@ namespace FilterBuildOperators
     {
         public static Expression GreaterDateTimeByMonthDay(Expression date1, Expression date2)
         {
-            var notEqualMonths = Expression.GreaterThan(
+            var greaterMonth = Expression.GreaterThan(
                 Expression.Property(date1, ExpressionBuilder.StandartTypeFields.DateTimeMonth),
                 Expression.Property(date2, ExpressionBuilder.StandartTypeFields.DateTimeMonth)
                 );
@@ -19,7 +19,7 @@ namespace FilterBuildOperators
                 Expression.Property(date2, ExpressionBuilder.StandartTypeFields.DateTimeDay)
                 );
             var sameMonthGreaterDay = Expression.AndAlso(equalMonths, greaterDay);
-            return Expression.OrElse(notEqualMonths, sameMonthGreaterDay);
+            return Expression.OrElse(greaterMonth, sameMonthGreaterDay);
         }
     }
 }
